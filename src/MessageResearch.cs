@@ -1,0 +1,45 @@
+public class MessageResearch : MessageBase
+{
+    public enum ResearchTask
+    {
+        I,
+        II,
+        III
+    }
+
+    private ResearchTask _task;
+
+    public MessageResearch(ResearchTask taskNum)
+    {
+        Initialize(taskNum);
+    }
+
+    public MessageResearch(System.Xml.Linq.XElement xml)
+        : base(xml)
+    {
+        // The task name is stored as the element value, so renaming a ResearchTask member breaks
+        // older saves.
+        var parsedTask = FENVIBEXTools.ParseEnumFromString<ResearchTask>(xml.Value);
+        Initialize(parsedTask);
+    }
+
+    public override void CacheSaveXML()
+    {
+        base.CacheSaveXML();
+        // SetValue removes child elements, which replaces the Scrambled element written by the
+        // base.
+        if (_saveXML != null)
+            _saveXML.SetValue(_task);
+    }
+
+    private void Initialize(ResearchTask taskNum)
+    {
+        _typeID = MessageType.Research;
+        _task = taskNum;
+        _title = string.Format(Localization.Get("Message_Research_Title"), _task);
+        _duration = 15f;
+        _targetPlayer = PlayerType.ChiefScientist;
+        _eventSound = SoundHookID.Event_AssignResearch;
+        _helpTopicID = "Research|AssignToResearch";
+    }
+}
