@@ -53,7 +53,7 @@ public static class FENVIBEXTools
     /// Any failure, including unknown text or a T that is not an enum, is logged and returns
     /// default(T).
     /// </summary>
-    public static T ParseEnumFromString<T>(string strVal)
+    public static T ParseEnumFromString<T>(this string strVal)
     {
         try{
             return (T) Enum.Parse(typeof(T), strVal);

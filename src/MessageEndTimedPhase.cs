@@ -19,7 +19,7 @@ public class MessageEndTimedPhase : MessageBase
     {
         base.ExecuteMessage(gameState);
 
-        if (gameState.GameDifficulty <= GameDifficulty.Normal)
+        if (gameState.GameDifficulty <= Difficulty.Normal)
         {
             // Don't pause on the lower difficulties
             _duration = -1;

@@ -53,7 +53,7 @@ public class Options : MonoBehaviour
         SliderSFx.value = AudioController.Instance.SFxVolume;
         // PlayerPrefs.GetInt returns 0 when the key was never written, so the toggle starts
         // unchecked on a first run.
-        ToggleOption1.SetChecked(PlayerPrefs.GetInt(kOption1Key) != 0, immediate: false);
+        ToggleOption1.SetChecked(PlayerPrefs.GetInt(kOption1Key) != 0, withAnimation: true);
         SetupLanguagePopup(GameSettings.LanguageSetting);
 
         // Tween
@@ -195,7 +195,7 @@ public class Options : MonoBehaviour
 
     public void Option1Clicked()
     {
-        ToggleOption1.SetChecked(!ToggleOption1.IsChecked, immediate: true);
+        ToggleOption1.SetChecked(!ToggleOption1.IsChecked, withAnimation: false);
     }
 
     private void SetupLanguagePopup(string curLanguage)

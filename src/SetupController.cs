@@ -71,12 +71,12 @@ public class SetupController : MonoBehaviour, IGameScreen, IGameInput
         if (_checkTutorialStart)
         {
             // Very Easy goes straight into the tutorial and skips the remaining setup pages.
-            if (XCOMGame.CurrentGame.GameDifficulty == Difficulty.VeryEasy)
+            if (XCOMGame.CurrentGame.GameDifficulty == Difficulty.Tutorial)
             {
                 GameSettings.IsFirstPlay = false;
                 GameSettings.Save();
 
-                GameController.Instance.Tutorial.StartTutorial(start:true);
+                GameController.Instance.Tutorial.StartTutorial(goToMainPage:true);
                 AudioController.Play(SoundHookID.UI_ButtonSelect);
                 return;
             }
@@ -165,7 +165,7 @@ public class SetupController : MonoBehaviour, IGameScreen, IGameInput
     {
         TweenTutorialDialog.gameObject.SetActive(false);
 
-        GameController.Instance.Tutorial.StartTutorial(start: true);
+        GameController.Instance.Tutorial.StartTutorial(goToMainPage: true);
         AudioController.Play(SoundHookID.UI_ButtonSelect);
     }
 
@@ -281,7 +281,7 @@ public class SetupController : MonoBehaviour, IGameScreen, IGameInput
         {
             if (i % 10 == 0)
             {
-                XCOMGame.CreateNewGame((Difficulty)UnityEngine.Random.Range((int)Difficulty.Easy, (int)Difficulty.Impossible), UnityEngine.Random.Range(1, 5), AIPlanType.Infiltration);
+                XCOMGame.CreateNewGame((Difficulty)UnityEngine.Random.Range((int)Difficulty.Easy, (int)Difficulty.Expert + 1), UnityEngine.Random.Range(1, 5), AIPlanType.Infiltration);
             }
 
             yield return null;

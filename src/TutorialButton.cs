@@ -33,6 +33,6 @@ public class TutorialButton : MonoBehaviour
     {
         AudioController.Play(SoundHookID.UI_ButtonSelect);
         // A button without an Action element passes a null action.
-        GameController.Instance.Tutorial.PerformAction(_action, showLibraryAtEnd: true);
+        GameController.Instance.Tutorial.PerformAction(_action, withShowAnimation: true);
     }
 }

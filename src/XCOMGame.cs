@@ -1423,7 +1423,7 @@ public class XCOMGame
 			{
 				MessageBase outMessage = null;
 				
-				foreach (XElement messageChild in roundMessageParent.Elements(MessageBase.kXMLRoot))
+				foreach (XElement messageChild in roundMessageParent.Elements(MessageBase.kXMLParentName))
 				{
 					outMessage = MessageBase.Deserialize(messageChild);
 					if (outMessage == null)
