@@ -55,6 +55,7 @@ public class AIOccupation : AIBase {
     }
     
     public override void DeserializeXML(XElement xml) {
+        base.DeserializeXML(xml);
         // Unlike AIDomination, there is no null check on xml here.
         XElement dataElement = xml.Element(kXMLElementAIData);
         if (dataElement == null) {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using System.Reflection;
 
 public class CountdownButton : MonoBehaviour {
 
@@ -28,14 +27,7 @@ public class CountdownButton : MonoBehaviour {
 
     //used to manage garbage collection of LblTimeRemaining
     StringBuilder _builder = new StringBuilder(10, 10);
-    string _builderString;
     char[] _numChar = new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' };
-
-    public void Start() {
-        // Reads the StringBuilder's private "_str" field by reflection so the label can share that
-        // buffer; this depends on the runtime's StringBuilder layout.
-        _builderString = (string)_builder.GetType().GetField("_str", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_builder);
-    }
 
     public void SetTimeReamining(float timeRemaining, CountdownState state) {
         if (timeRemaining > 0) {
@@ -59,12 +51,7 @@ public class CountdownButton : MonoBehaviour {
             _builder.Append(_numChar[GetCharForPlace(ref timeInt, 10)]);            //[00:00.0_]
             _builder.Append(_numChar[Mathf.Abs(timeInt)]);                          //[00:00.00]
 
-            // Pads to capacity with '\0' so old characters do not remain in the shared buffer.
-            for (int i = _builder.Length; i < _builder.MaxCapacity; ++i)
-                _builder.Append('\0');
-
-            LblTimeRemaining.text = _builderString;
-            // The string reference is unchanged, so NGUI is told to rebuild the text itself.
+            LblTimeRemaining.text = _builder.ToString();
             LblTimeRemaining.ProcessText();
 
         } else if (Countdown.activeSelf) {

@@ -189,6 +189,7 @@ public class Options : MonoBehaviour
         // The setting and the active localization are both updated before the scene reload, so the
         // restarted scene starts in the new language.
         GameSettings.LanguageSetting = PopupLanguage.data as string;
+        GameSettings.Save();
         Localization.language = PopupLanguage.data as string;
         SceneManager.LoadScene(0);
     }

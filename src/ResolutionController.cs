@@ -223,7 +223,7 @@ public class ResolutionController : MonoBehaviour, IGameScreen, IGameInput
 
         // GoToPage activates this object and Hide turns it off again, so the tutorial drives the
         // screen from the base-destroyed page.
-        if (XCOMGame.CurrentGame.GameDifficulty == Difficulty.Easy && XCOMGame.CurrentGame.RoundNumber <= 2)
+        if (XCOMGame.CurrentGame.GameDifficulty == Difficulty.Tutorial && XCOMGame.CurrentGame.RoundNumber <= 2)
         {
             GameController.Instance.Tutorial.ShowTutorialResolution();
             _isTutorial = true;
