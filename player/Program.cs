@@ -30,11 +30,11 @@ public static class Scene
         SceneManager.LoadScene(0);
     }
 
-    static T NewChild<T>(Component parent, string name) where T : Component
+    static GameObject NewChild(Component parent, string name)
     {
         GameObject child = new GameObject(name);
         child.transform.parent = parent.transform;
-        return child.AddComponent<T>();
+        return child;
     }
 
     static void SetUp()
@@ -45,8 +45,11 @@ public static class Scene
         foreach (Tuple<Type, string, Type> template in Templates)
             foreach (Component owner in root.GetComponentsInChildren<Component>(true).Where(template.Item1.IsInstanceOfType))
                 ((GameObject)template.Item1.GetField(template.Item2).GetValue(owner)).AddComponent(template.Item3);
+        // Arrays that the scripts index by location and by player, which a bare scene leaves empty.
         foreach (UFOLandingMapView map in root.GetComponentsInChildren<UFOLandingMapView>(true))
-            map.PanicTextures = Enumerable.Range(0, (int)LocationType.NUM_LOCS).Select(i => NewChild<UITexture>(map, "PanicTexture" + i)).ToArray();
+            map.PanicTextures = Enumerable.Range(0, (int)LocationType.NUM_LOCS).Select(i => NewChild(map, "PanicTexture" + i).AddComponent<UITexture>()).ToArray();
+        foreach (GameOverCutsceneController gameOver in root.GetComponentsInChildren<GameOverCutsceneController>(true))
+            gameOver.VictorySoldiers = Enumerable.Range(0, 4).Select(i => NewChild(gameOver, "VictorySoldier" + i)).ToArray();
     }
 }
 
