@@ -30,11 +30,17 @@ public static class Scene
         SceneManager.LoadScene(0);
     }
 
-    static GameObject NewChild(Component parent, string name)
+    /// <summary>Children of the owner named name0, name1, …, each holding T.</summary>
+    static T[] Children<T>(Component owner, string name, int count) where T : Component
     {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
+        T[] children = new T[count];
+        for (int i = 0; i < count; i++)
+        {
+            GameObject child = new GameObject(name + i);
+            child.transform.parent = owner.transform;
+            children[i] = child.GetComponent<T>() ?? child.AddComponent<T>();
+        }
+        return children;
     }
 
     static void SetUp()
@@ -45,11 +51,19 @@ public static class Scene
         foreach (Tuple<Type, string, Type> template in Templates)
             foreach (Component owner in root.GetComponentsInChildren<Component>(true).Where(template.Item1.IsInstanceOfType))
                 ((GameObject)template.Item1.GetField(template.Item2).GetValue(owner)).AddComponent(template.Item3);
-        // Arrays that the scripts index by location and by player, which a bare scene leaves empty.
+        // The menu's sub-views start hidden, as its Back checks which one is open.
+        foreach (InGameMenu menu in root.GetComponentsInChildren<InGameMenu>(true))
+        {
+            menu.CreditsParent.gameObject.SetActive(false);
+            menu.OptionsParent.gameObject.SetActive(false);
+        }
+        // Arrays that the scripts index up to a fixed count, which a bare scene leaves empty.
         foreach (UFOLandingMapView map in root.GetComponentsInChildren<UFOLandingMapView>(true))
-            map.PanicTextures = Enumerable.Range(0, (int)LocationType.NUM_LOCS).Select(i => NewChild(map, "PanicTexture" + i).AddComponent<UITexture>()).ToArray();
+            map.PanicTextures = Children<UITexture>(map, "PanicTexture", (int)LocationType.NUM_LOCS);
+        foreach (TutorialAliens aliens in root.GetComponentsInChildren<TutorialAliens>(true))
+            aliens.AlienViews = Children<SetupAlienView>(aliens, "AlienView", 5);
         foreach (GameOverCutsceneController gameOver in root.GetComponentsInChildren<GameOverCutsceneController>(true))
-            gameOver.VictorySoldiers = Enumerable.Range(0, 4).Select(i => NewChild(gameOver, "VictorySoldier" + i)).ToArray();
+            gameOver.VictorySoldiers = Children<Transform>(gameOver, "VictorySoldier", 4).Select(soldier => soldier.gameObject).ToArray();
     }
 }
 

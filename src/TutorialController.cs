@@ -100,6 +100,8 @@ public class TutorialController : MonoBehaviour, IGameInput {
             break;
         case kActionGoToResolutionPhase:
             _blockMenuOpening = true;
+            // The help coroutine froze time for the page; the resolution phase runs on it again.
+            Time.timeScale = 1f;
             TutorialWindow.Hide();
             GameController.Instance.TransitionToGameScreen(GameController.GameStates.ResolutionCutscene);
             break;
