@@ -1,0 +1,262 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The screens as GameController joins them: title, selection, set-up, timed, resolution, game over.</summary>
+public class ScreenTests
+{
+    static T Hidden<T>() where T : Component
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    static SelectionButton[] Buttons(int count)
+    {
+        return Enumerable.Range(0, count).Select(i => new GameObject("Choice" + i).AddComponent<SelectionButton>()).ToArray();
+    }
+
+    [Fact]
+    public void StartShowsTheTitleAndTheReminderOnlyOnTheFirstStart()
+    {
+        GameController game = TestScene.Start();
+        MonoBehaviour[] others = { game.GameSelectionScreen, game.SetupScreen, game.TimedCutsceneScreen, game.TimedScreen,
+                                   game.ResolutionCutsceneScreen, game.ResolutionScreen, game.EndGameCutsceneScreen, game.StoreScreen };
+        Assert.True(game.TitleScreen.gameObject.activeSelf);
+        Assert.All(others, screen => Assert.False(screen.gameObject.activeSelf));
+
+        TweenAlpha fade = game.TitleScreen.ReminderScreen.TweenFade;
+        Engine.Run(1.1f);
+        Assert.Equal(0f, fade.tweenFactor);
+        Engine.Run(0.5f);
+        Assert.True(fade.tweenFactor > 0f);
+
+        game.TitleScreen.OnTapToContinue();
+        Engine.Run(1f);
+        Scene.Load();
+        Engine.Step();
+        Engine.Run(2f);
+        TweenAlpha secondFade = GameController.Instance.TitleScreen.ReminderScreen.TweenFade;
+        Assert.Equal(0f, secondFade.tweenFactor);
+        Assert.False(secondFade.enabled);
+    }
+
+    [Fact]
+    public void GameSelectionSetsTheExpansionAndOpensSetup()
+    {
+        GameController game = TestScene.Start();
+        game.SetupScreen.pages = new MenuPageBase[] { TestScene.NewObject<SetupDifficulty>() };
+
+        game.TitleScreen.OnPlay();
+        game.GameSelectionScreen.PlayEvolution();
+        Engine.Run(1.5f);
+        Assert.True(GameSettings.EvolutionExpansion);
+        Assert.True(game.SetupScreen.gameObject.activeSelf);
+        Assert.False(game.GameSelectionScreen.gameObject.activeSelf);
+        Assert.False(game.SetupScreen.TutorialButton.activeSelf);
+
+        game.TransitionToGameScreen(GameController.GameStates.GameSelection);
+        game.GameSelectionScreen.PlayCoreGame();
+        Assert.False(GameSettings.EvolutionExpansion);
+        Assert.True(game.SetupScreen.gameObject.activeSelf);
+        Assert.True(game.SetupScreen.TutorialButton.activeSelf);
+        Assert.False(game.TimedCutsceneScreen.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SetupPicksMakeTheGameAndTheHQPageNamesItsHQ()
+    {
+        GameController game = TestScene.Start();
+        GameSettings.EvolutionExpansion = false;
+        game.SetupScreen.pages = new MenuPageBase[] { TestScene.NewObject<SetupDifficulty>() };
+        game.TransitionToGameScreen(GameController.GameStates.Setup);
+        Assert.NotEqual(AIPlanType.Infiltration, XCOMGame.CurrentGame.InvasionPlanType);
+
+        game.SetupScreen.SetupPickedNumPlayers(2);
+        Assert.Equal(2, XCOMGame.CurrentGame.PlayerCount);
+        game.SetupScreen.SetupPickedDifficulty(Difficulty.Expert);
+        AlienType[] expertPool = { AlienType.Muton, AlienType.Chryssalid, AlienType.CyberDisc, AlienType.Sectopod, AlienType.Ethereal };
+        Assert.Equal(3, XCOMGame.CurrentGame.AlienTypes.Distinct().Count());
+        Assert.All(XCOMGame.CurrentGame.AlienTypes, alien => Assert.Contains(alien, expertPool));
+        game.SetupScreen.SetAlienInvasionPlanType(AIPlanType.Infiltration);
+
+        XCOMGame made = XCOMGame.CurrentGame;
+        Assert.Equal(Difficulty.Expert, made.GameDifficulty);
+        Assert.Equal(2, made.PlayerCount);
+        Assert.Equal(AIPlanType.Infiltration, made.InvasionPlanType);
+        // Infiltration starts two continents at panic 0, three at 1 and one at 3, with the HQ at 3.
+        Assert.Equal(new[] { 0, 0, 1, 1, 1, 3 }, made.AllLocations.Where(l => l.ID != LocationType.Orbit).Select(l => l.StartingPanicLevel).OrderBy(p => p));
+        Location hq = Assert.Single(made.AllLocations, l => l.IsHQ);
+        Assert.Equal(made.HQLocation, hq.ID);
+        Assert.Equal(3, hq.StartingPanicLevel);
+
+        SetupHQPage page = Hidden<SetupHQPage>();
+        page.EffectDesc = page.LblHQDescription.gameObject.AddComponent<TypewriterEffect>();
+        page.gameObject.SetActive(true);
+        Assert.EndsWith("Headquarters: " + Localization.Get("Location_" + made.HQLocation + "_Name"), page.LblHQTitle.text);
+    }
+
+    [Fact]
+    public void TimedPhaseRunsMessagesPausesAndEndsInTheResolutionCutscene()
+    {
+        GameController game = TestScene.Start();
+        XCOMGame model = XCOMGame.CreateNewGame(Difficulty.Normal, 4, AIPlanType.Infiltration);
+        model.SetupNextRound();
+        game.TransitionToGameScreen(GameController.GameStates.Timed);
+        UILabel title = game.TimedScreen.ActiveMessage.LblTitle;
+        Assert.False(game.TimedScreen.ButtonStart.gameObject.activeSelf);
+        Assert.True(game.TimedScreen.ActiveMessage.gameObject.activeSelf);
+        Assert.Equal("New Technology", title.text);
+
+        Engine.Run(10.2f);
+        Assert.Equal("Budget: 13", title.text);
+        Engine.PressKey(KeyCode.D);
+        Engine.Step();
+        Assert.Equal("Budget: 13", title.text);
+
+        Engine.PressKey(KeyCode.P);
+        Engine.Step();
+        float left = model.RemainingMessageTime;
+        Engine.Run(2f);
+        Assert.True(model.IsPaused);
+        Assert.Equal(left, model.RemainingMessageTime);
+        Assert.InRange(model.PauseTime, 17.9f, 18.05f);
+        Engine.PressKey(KeyCode.P);
+        Engine.Step();
+        Assert.False(model.IsPaused);
+
+        Engine.PressKey(KeyCode.D);
+        Engine.Step();
+        Assert.Equal("Crisis", title.text);
+
+        for (int i = 0; i < 60 && game.TimedScreen.gameObject.activeSelf; i++)
+        {
+            Engine.Run(1.1f);
+            game.TimedScreen.OnActiveMessageConfirmed();
+        }
+        Assert.False(game.TimedScreen.gameObject.activeSelf);
+        Assert.True(game.ResolutionCutsceneScreen.gameObject.activeSelf);
+        Assert.True(GameController.GameInProgress());
+    }
+
+    [Fact]
+    public void PanicTrackMovesContinentsAndTwoPanicsEndTheGame()
+    {
+        GameController game = TestScene.Start();
+        XCOMGame model = XCOMGame.CreateNewGame(Difficulty.Normal, 4, AIPlanType.Infiltration);
+        model.SetupNextRound();
+        ResolutionPanicTrack track = Hidden<ResolutionPanicTrack>();
+        track.ContinentTokens = Enumerable.Range(1, 6).Select(i => new GameObject("Token" + i).AddComponent<ResolutionPanicTrackContinent>()).ToArray();
+        game.ResolutionScreen.ResolutionPages = new MenuPageBase[] { track };
+        game.TransitionToGameScreen(GameController.GameStates.Resolution);
+        Engine.Step();
+
+        ResolutionPanicTrackContinent europe = track.ContinentTokens[(int)LocationType.Europe - 1];
+        track.LayoutPanic.AddChild(europe.transform);
+        europe.PanicLevelChanged(europe);
+        Assert.Equal(Location.Status.Panic, model.GetLocationStatus(LocationType.Europe));
+        Assert.Equal("Europe is in panic.", track.LblPanicReminder.text);
+        Assert.False(track.WillGameEndOnNext());
+
+        ResolutionPanicTrackContinent asia = track.ContinentTokens[(int)LocationType.Asia - 1];
+        track.LayoutPanic.AddChild(asia.transform);
+        asia.PanicLevelChanged(asia);
+        Assert.True(track.WillGameEndOnNext());
+        Assert.True(track.LblPanicWarning.gameObject.activeSelf);
+
+        Engine.PressKey(KeyCode.N);
+        Engine.Step();
+        Assert.True(game.EndGameCutsceneScreen.gameObject.activeSelf);
+        Assert.False(game.ResolutionScreen.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void BaseAndMissionChoicesSetTheOutcomeAndPassingTheLastPageStartsTheNextRound()
+    {
+        GameController game = TestScene.Start();
+        XCOMGame model = XCOMGame.CreateNewGame(Difficulty.Normal, 4, AIPlanType.Infiltration);
+        model.SetupNextRound();
+        ResolutionXCOMBase xcomBase = Hidden<ResolutionXCOMBase>();
+        xcomBase.Choices = Buttons(2);
+        ResolutionMission mission = Hidden<ResolutionMission>();
+        mission.Choices = Buttons(2);
+        game.ResolutionScreen.ResolutionPages = new MenuPageBase[] { xcomBase, mission };
+        game.TransitionToGameScreen(GameController.GameStates.Resolution);
+        Assert.True(xcomBase.gameObject.activeSelf);
+        Assert.False(game.ResolutionScreen.ButtonNext.gameObject.activeSelf);
+
+        xcomBase.Choices[1].OnClick();
+        Assert.True(model.XCOMBaseDestroyed);
+        Assert.True(xcomBase.WillGameEndOnNext());
+        xcomBase.Choices[0].OnClick();
+        Assert.False(model.XCOMBaseDestroyed);
+        Assert.False(xcomBase.WillGameEndOnNext());
+        Engine.PressKey(KeyCode.N);
+        Engine.Step();
+
+        Assert.True(mission.gameObject.activeSelf);
+        mission.Choices[1].OnClick();
+        Assert.True(ResolutionController.MissionCompleted);
+        Assert.False(mission.WillGameEndOnNext());
+        game.ResolutionScreen.NextPage();
+
+        Assert.Equal(2, model.RoundNumber);
+        Assert.Equal(1, model.NumMissionsCompleted);
+        Assert.True(game.TimedCutsceneScreen.gameObject.activeSelf);
+        Assert.False(game.ResolutionScreen.gameObject.activeSelf);
+        ResolutionController.MissionCompleted = false;
+    }
+
+    [Fact]
+    public void FinalMissionSuccessEndsTheGame()
+    {
+        GameController game = TestScene.Start();
+        XCOMGame model = XCOMGame.CreateNewGame(Difficulty.Normal, 4, AIPlanType.Infiltration);
+        model.SetupNextRound();
+        model.FinalMissionRevealed = true;
+        ResolutionMission mission = Hidden<ResolutionMission>();
+        mission.Choices = Buttons(2);
+        game.ResolutionScreen.FinalMissionResolutionPages = new MenuPageBase[] { mission };
+        game.TransitionToGameScreen(GameController.GameStates.Resolution);
+
+        mission.Choices[1].OnClick();
+        Assert.True(mission.WillGameEndOnNext());
+        game.ResolutionScreen.NextPage();
+
+        Assert.True(game.EndGameCutsceneScreen.gameObject.activeSelf);
+        Assert.Equal(1, model.RoundNumber);
+        ResolutionController.MissionCompleted = false;
+    }
+
+    [Fact]
+    public void GameOverShowsTheOutcomeAndContinueReturnsToTheTitleWithoutTheSave()
+    {
+        GameController game = TestScene.Start();
+        GameOverCutsceneController end = game.EndGameCutsceneScreen;
+        Animator[] anims = { end.VictoryAnim, end.DefeatPanicAnim, end.DefeatBaseDestroyedAnim };
+        foreach (Animator anim in anims) anim.gameObject.SetActive(false);
+        XCOMGame model = XCOMGame.CreateNewGame(Difficulty.Hard, 2, AIPlanType.Infiltration);
+
+        Animator ShownThenContinue()
+        {
+            game.TransitionToGameScreen(GameController.GameStates.EndGameCutscene);
+            Animator shown = Assert.Single(anims, anim => anim.gameObject.activeSelf);
+            GameController.SaveActiveGame();
+            end.OnContinueClicked();
+            Assert.True(game.TitleScreen.gameObject.activeSelf);
+            Assert.False(end.gameObject.activeSelf);
+            Assert.False(GameController.GameInProgress());
+            return shown;
+        }
+
+        Assert.Same(end.VictoryAnim, ShownThenContinue());
+        Assert.Equal("Hard", end.VictoryDifficulty.text);
+        Assert.Equal(2, end.VictorySoldiers.Count(soldier => soldier.activeSelf));
+        model.XCOMBaseDestroyed = true;
+        Assert.Same(end.DefeatBaseDestroyedAnim, ShownThenContinue());
+        model.SetLocationStatus(LocationType.Europe, Location.Status.Panic);
+        model.SetLocationStatus(LocationType.Asia, Location.Status.Panic);
+        Assert.Same(end.DefeatPanicAnim, ShownThenContinue());
+    }
+}
