@@ -62,7 +62,7 @@ namespace UnityEngine
         public bool Play() { return true; }
     }
 
-    public enum WrapMode { Once = 1, Loop = 2 }
+    public enum WrapMode { Loop = 2 }
 
     /// <summary>A curve with no keys, as a bare scene holds it: it evaluates to 0.</summary>
     public class AnimationCurve

@@ -76,7 +76,7 @@ namespace UnityEngine
         public static void UnloadUnusedAssets() { }
     }
 
-    public enum SystemLanguage { Czech, English, French, German, Italian, Polish, Portuguese, Spanish }
+    public enum SystemLanguage { Czech, English, French, Italian, Polish, Portuguese, Spanish }
 
     public static class Application
     {
@@ -138,7 +138,7 @@ namespace UnityEngine
         public static void DeleteKey(string key) { Values.Remove(key); }
     }
 
-    public enum KeyCode { None, Escape, PageUp, PageDown, N, D, P, M }
+    public enum KeyCode { Escape, PageUp, PageDown, N, D, P, M }
 
     /// <summary>Keys are pressed by the host for one frame through Engine.PressKey.</summary>
     public static class Input
