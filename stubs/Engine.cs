@@ -17,13 +17,12 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly List<GameObject> wiringChain = new List<GameObject>();
-        static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<Tuple<Type, string>, MethodInfo> messages = new Dictionary<Tuple<Type, string>, MethodInfo>();
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static readonly HashSet<int> mouseButtonsDown = new HashSet<int>();
         internal static int frameCount;
         internal static int sceneToLoad = -1;
-        static bool inFrame;
 
         /// <summary>Set by Application.Quit; the host's loop ends on it.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -43,7 +42,7 @@ namespace UnityEngine
         /// <summary>One frame: Start, Update, coroutines, LateUpdate, then deferred destroys and scene loads.</summary>
         public static void Step()
         {
-            inFrame = true;
+            InFrame = true;
             frameCount++;
             Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
@@ -57,14 +56,14 @@ namespace UnityEngine
                     if (co.Ready()) co.Step();
             foreach (MonoBehaviour mb in Live()) if (mb.started) Send(mb, "LateUpdate");
 
-            inFrame = false;
+            InFrame = false;
             foreach (Object obj in toDestroy.ToList()) DestroyNow(obj);
             toDestroy.Clear();
             keysDown.Clear();
             if (sceneToLoad >= 0) SceneManagement.SceneManager.LoadScene(sceneToLoad);
         }
 
-        internal static bool InFrame { get { return inFrame; } }
+        internal static bool InFrame { get; private set; }
 
         static List<MonoBehaviour> Live()
         {
@@ -94,7 +93,7 @@ namespace UnityEngine
 
         static MethodInfo FindMessage(Type type, string message)
         {
-            string key = type.FullName + "." + message;
+            Tuple<Type, string> key = Tuple.Create(type, message);
             MethodInfo method;
             if (messages.TryGetValue(key, out method)) return method;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && method == null; t = t.BaseType)
@@ -307,7 +306,7 @@ namespace UnityEngine
 
         internal static void DestroyLater(Object obj)
         {
-            if (inFrame) toDestroy.Add(obj); else DestroyNow(obj);
+            if (InFrame) toDestroy.Add(obj); else DestroyNow(obj);
         }
 
         internal static void DestroyNow(Object obj)
