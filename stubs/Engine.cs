@@ -39,8 +39,8 @@ namespace UnityEngine
             for (float t = 0f; t < seconds - 0.0001f; t += FrameTime) Step();
         }
 
-        /// <summary>One frame: Start, Update, coroutines, LateUpdate, then deferred destroys and scene loads.</summary>
-        public static void Step()
+        /// <summary>One frame: Start, the host's input, Update, coroutines, LateUpdate, then deferred destroys and scene loads.</summary>
+        public static void Step(Action input = null)
         {
             InFrame = true;
             frameCount++;
@@ -50,6 +50,7 @@ namespace UnityEngine
             Time.realtimeSinceStartup += FrameTime;
 
             RunStarts();
+            if (input != null) input();
             foreach (MonoBehaviour mb in Live()) if (mb.started) Send(mb, "Update");
             foreach (MonoBehaviour mb in behaviours.ToList())
                 foreach (Coroutine co in mb.coroutines.ToList())
