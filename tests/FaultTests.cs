@@ -13,13 +13,11 @@ public class FaultTests
     {
         GameController game = TestScene.Start();
         XCOMGame.CreateNewGame(Difficulty.Easy, 4, AIPlanType.Infiltration).SetupNextRound();
-        ResolutionXCOMBase page = TestScene.NewObject<ResolutionXCOMBase>();
-        game.ResolutionScreen.ResolutionPages = new MenuPageBase[] { page };
 
         game.TransitionToGameScreen(GameController.GameStates.Resolution);
 
         Assert.True(game.ResolutionScreen.gameObject.activeInHierarchy);
-        Assert.True(page.gameObject.activeSelf);
+        Assert.Equal("Resolution Step 1 of 14", game.ResolutionScreen.ResolutionTitle.text);
         Assert.False(game.Tutorial.IsVisible);
     }
 
@@ -57,6 +55,8 @@ public class FaultTests
         Options options = game.Menu.OptionsParent;
         options.Show();
         options.PopupLanguage.value = "Deutsch";
+        options.LanguageSelected();
+        Assert.True(options.LanguageChangeDialogue.activeSelf);
 
         options.ConfirmLanguageChange();
         Engine.Run(2f);

@@ -16,13 +16,6 @@ public class JourneyTests
         return GameController.Instance;
     }
 
-    static T Page<T>() where T : Component
-    {
-        GameObject page = new GameObject(typeof(T).Name);
-        page.SetActive(false);
-        return page.AddComponent<T>();
-    }
-
     static int MessageIndex(XCOMGame model)
     {
         return int.Parse(model.SaveGame().Element("RoundMessages").Element("MessageIndex").Value);
@@ -71,8 +64,9 @@ public class JourneyTests
         Assert.True(game.ResolutionCutsceneScreen.gameObject.activeSelf);
         Assert.Equal(1, XCOMGame.CurrentGame.RoundNumber);
 
-        game.ResolutionScreen.ResolutionPages = new MenuPageBase[] { Page<ResolutionInstructions>() };
         game.ResolutionCutsceneScreen.OnProceedButton();
+        game.ResolutionScreen.GoToPage(ResolutionController.IndexUFOsInOrbit);
+        ((ResolutionUFOs)game.ResolutionScreen.ResolutionPages[ResolutionController.IndexUFOsInOrbit]).Choices[3].OnClick();
         Engine.PressKey(KeyCode.N);
         Engine.Step();
         Assert.True(game.TimedCutsceneScreen.gameObject.activeSelf);
@@ -80,6 +74,7 @@ public class JourneyTests
         game = Resume();
         Assert.True(game.TimedCutsceneScreen.gameObject.activeSelf);
         Assert.Equal(2, XCOMGame.CurrentGame.RoundNumber);
+        Assert.Equal(3, XCOMGame.CurrentGame.NumUFOsInOrbit);
     }
 
     [Fact]
@@ -87,13 +82,6 @@ public class JourneyTests
     {
         GameController game = TestScene.Start();
         XCOMGame.CreateNewGame(Difficulty.Tutorial, 4);
-        MenuPageBase[] pages = new MenuPageBase[14];
-        for (int i = 0; i < pages.Length; i++) pages[i] = Page<ResolutionInstructions>();
-        pages[7] = Page<ResolutionXCOMBase>();
-        ResolutionPanicTrack panic = Page<ResolutionPanicTrack>();
-        panic.ContinentTokens = Enumerable.Range(0, 6).Select(_ => TestScene.NewObject<ResolutionPanicTrackContinent>()).ToArray();
-        pages[9] = panic;
-        game.ResolutionScreen.ResolutionPages = pages;
         TutorialController tutorial = game.Tutorial;
 
         string log = TestScene.Log(() =>
@@ -144,6 +132,7 @@ public class JourneyTests
         Assert.Equal(Localization.Get("UI_Menu_ExitApp"), game.Menu.LabelEndGameButton.text);
         game.Menu.HideMainMenu();
         Engine.Run(1f);
+        Assert.Equal(0f, game.Menu.TweenVisible.value);
 
         XCOMGame.CreateNewGame(Difficulty.Easy, 4, AIPlanType.Infiltration).SetupNextRound();
         game.TransitionToGameScreen(GameController.GameStates.Timed);
@@ -197,10 +186,7 @@ public class JourneyTests
     [Fact]
     public void VersionLabelShowsTheVersionResource()
     {
-        TestScene.Start();
-        UILabel label = TestScene.NewObject<UILabel>();
-        label.gameObject.AddComponent<UIVersion>();
-        Engine.Step();
+        UILabel label = TestScene.Start().TitleScreen.gameObject.GetComponentInChildren<UIVersion>().GetComponent<UILabel>();
 
         Assert.Equal("v" + File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "_version.txt")), label.text);
     }
@@ -212,11 +198,14 @@ public class JourneyTests
         XCOMGame model = XCOMGame.CreateNewGame(Difficulty.Normal, 4, AIPlanType.Infiltration);
         model.SetupNextRound();
         NewsTicker news = game.TimedScreen.News;
-        news.NewsLabels = Enumerable.Range(0, 2).Select(_ => TestScene.NewObject<UILabel>()).ToList();
 
         news.LoadNewsTicker(model);
 
+        // Act 1 has two items, so the third label takes the first again, but never the one just before it.
         string[] expected = Enumerable.Range(0, 2).Select(i => " - " + Localization.Get("Newsticker_Act1_Message" + i).ToUpper()).ToArray();
-        Assert.Equal(expected.OrderBy(t => t), news.NewsLabels.Select(l => l.text).OrderBy(t => t));
+        string[] shown = news.NewsLabels.Select(l => l.text).ToArray();
+        Assert.Equal(3, shown.Length);
+        Assert.Equal(expected.OrderBy(t => t), shown.Take(2).OrderBy(t => t));
+        Assert.Equal(shown[0], shown[2]);
     }
 }

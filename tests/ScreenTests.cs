@@ -5,18 +5,6 @@ using Xunit;
 /// <summary>The screens as GameController joins them: title, selection, set-up, timed, resolution, game over.</summary>
 public class ScreenTests
 {
-    static T Hidden<T>() where T : Component
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
-    static SelectionButton[] Buttons(int count)
-    {
-        return Enumerable.Range(0, count).Select(i => new GameObject("Choice" + i).AddComponent<SelectionButton>()).ToArray();
-    }
-
     [Fact]
     public void StartShowsTheTitleAndTheReminderOnlyOnTheFirstStart()
     {
@@ -46,7 +34,6 @@ public class ScreenTests
     public void GameSelectionSetsTheExpansionAndOpensSetup()
     {
         GameController game = TestScene.Start();
-        game.SetupScreen.pages = new MenuPageBase[] { TestScene.NewObject<SetupDifficulty>() };
 
         game.TitleScreen.OnPlay();
         game.GameSelectionScreen.PlayEvolution();
@@ -65,21 +52,27 @@ public class ScreenTests
     }
 
     [Fact]
-    public void SetupPicksMakeTheGameAndTheHQPageNamesItsHQ()
+    public void SetupPagesMakeTheGameAndTheHQPageNamesItsHQ()
     {
         GameController game = TestScene.Start();
         GameSettings.EvolutionExpansion = false;
-        game.SetupScreen.pages = new MenuPageBase[] { TestScene.NewObject<SetupDifficulty>() };
+        SetupController setup = game.SetupScreen;
         game.TransitionToGameScreen(GameController.GameStates.Setup);
+        Assert.Equal("Step 1 of 6", setup.LblSetupStep.text);
         Assert.NotEqual(AIPlanType.Infiltration, XCOMGame.CurrentGame.InvasionPlanType);
 
-        game.SetupScreen.SetupPickedNumPlayers(2);
+        ((MenuPageSelectionsBase)setup.pages[0]).Choices[(int)Difficulty.Expert].OnClick();
+        setup.OnNextPage();
+        Assert.True(setup.TweenTutorialDialog.gameObject.activeSelf);
+        setup.TutorialStartSkip();
+        ((MenuPageSelectionsBase)setup.pages[1]).Choices[1].OnClick();
         Assert.Equal(2, XCOMGame.CurrentGame.PlayerCount);
-        game.SetupScreen.SetupPickedDifficulty(Difficulty.Expert);
         AlienType[] expertPool = { AlienType.Muton, AlienType.Chryssalid, AlienType.CyberDisc, AlienType.Sectopod, AlienType.Ethereal };
         Assert.Equal(3, XCOMGame.CurrentGame.AlienTypes.Distinct().Count());
         Assert.All(XCOMGame.CurrentGame.AlienTypes, alien => Assert.Contains(alien, expertPool));
-        game.SetupScreen.SetAlienInvasionPlanType(AIPlanType.Infiltration);
+        setup.SetAlienInvasionPlanType(AIPlanType.Infiltration);
+        for (int i = 0; i < 3; i++) setup.OnNextPage();
+        Engine.Run(0.1f);
 
         XCOMGame made = XCOMGame.CurrentGame;
         Assert.Equal(Difficulty.Expert, made.GameDifficulty);
@@ -90,11 +83,8 @@ public class ScreenTests
         Location hq = Assert.Single(made.AllLocations, l => l.IsHQ);
         Assert.Equal(made.HQLocation, hq.ID);
         Assert.Equal(3, hq.StartingPanicLevel);
-
-        SetupHQPage page = Hidden<SetupHQPage>();
-        page.EffectDesc = page.LblHQDescription.gameObject.AddComponent<TypewriterEffect>();
-        page.gameObject.SetActive(true);
-        Assert.EndsWith("Headquarters: " + Localization.Get("Location_" + made.HQLocation + "_Name"), page.LblHQTitle.text);
+        Assert.Equal("Step 5 of 6", setup.LblSetupStep.text);
+        Assert.EndsWith("Headquarters: " + Localization.Get("Location_" + made.HQLocation + "_Name"), ((SetupHQPage)setup.pages[4]).LblHQTitle.text);
     }
 
     [Fact]
@@ -140,16 +130,21 @@ public class ScreenTests
         Assert.True(GameController.GameInProgress());
     }
 
+    static void PressNext()
+    {
+        Engine.PressKey(KeyCode.N);
+        Engine.Step();
+    }
+
     [Fact]
     public void PanicTrackMovesContinentsAndTwoPanicsEndTheGame()
     {
         GameController game = TestScene.Start();
         XCOMGame model = XCOMGame.CreateNewGame(Difficulty.Normal, 4, AIPlanType.Infiltration);
         model.SetupNextRound();
-        ResolutionPanicTrack track = Hidden<ResolutionPanicTrack>();
-        track.ContinentTokens = Enumerable.Range(1, 6).Select(i => new GameObject("Token" + i).AddComponent<ResolutionPanicTrackContinent>()).ToArray();
-        game.ResolutionScreen.ResolutionPages = new MenuPageBase[] { track };
         game.TransitionToGameScreen(GameController.GameStates.Resolution);
+        game.ResolutionScreen.GoToPage(ResolutionController.IndexContinentPanic);
+        ResolutionPanicTrack track = (ResolutionPanicTrack)game.ResolutionScreen.ResolutionPages[ResolutionController.IndexContinentPanic];
         Engine.Step();
 
         ResolutionPanicTrackContinent europe = track.ContinentTokens[(int)LocationType.Europe - 1];
@@ -165,26 +160,24 @@ public class ScreenTests
         Assert.True(track.WillGameEndOnNext());
         Assert.True(track.LblPanicWarning.gameObject.activeSelf);
 
-        Engine.PressKey(KeyCode.N);
-        Engine.Step();
+        PressNext();
         Assert.True(game.EndGameCutsceneScreen.gameObject.activeSelf);
         Assert.False(game.ResolutionScreen.gameObject.activeSelf);
     }
 
     [Fact]
-    public void BaseAndMissionChoicesSetTheOutcomeAndPassingTheLastPageStartsTheNextRound()
+    public void BaseMissionAndUFOChoicesSetTheOutcomeAndPassingTheLastPageStartsTheNextRound()
     {
         GameController game = TestScene.Start();
         XCOMGame model = XCOMGame.CreateNewGame(Difficulty.Normal, 4, AIPlanType.Infiltration);
         model.SetupNextRound();
-        ResolutionXCOMBase xcomBase = Hidden<ResolutionXCOMBase>();
-        xcomBase.Choices = Buttons(2);
-        ResolutionMission mission = Hidden<ResolutionMission>();
-        mission.Choices = Buttons(2);
-        game.ResolutionScreen.ResolutionPages = new MenuPageBase[] { xcomBase, mission };
+        ResolutionController resolution = game.ResolutionScreen;
         game.TransitionToGameScreen(GameController.GameStates.Resolution);
+        Assert.Equal("Resolution Step 1 of 14", resolution.ResolutionTitle.text);
+        for (int i = 0; i < ResolutionController.IndexBaseDestroyed; i++) PressNext();
+        ResolutionXCOMBase xcomBase = Assert.IsType<ResolutionXCOMBase>(resolution.ResolutionPages[ResolutionController.IndexBaseDestroyed]);
         Assert.True(xcomBase.gameObject.activeSelf);
-        Assert.False(game.ResolutionScreen.ButtonNext.gameObject.activeSelf);
+        Assert.False(resolution.ButtonNext.gameObject.activeSelf);
 
         xcomBase.Choices[1].OnClick();
         Assert.True(model.XCOMBaseDestroyed);
@@ -192,17 +185,20 @@ public class ScreenTests
         xcomBase.Choices[0].OnClick();
         Assert.False(model.XCOMBaseDestroyed);
         Assert.False(xcomBase.WillGameEndOnNext());
-        Engine.PressKey(KeyCode.N);
-        Engine.Step();
+        for (int i = ResolutionController.IndexBaseDestroyed; i < ResolutionController.IndexMissionComplete; i++) PressNext();
 
+        ResolutionMission mission = Assert.IsType<ResolutionMission>(resolution.ResolutionPages[ResolutionController.IndexMissionComplete]);
         Assert.True(mission.gameObject.activeSelf);
         mission.Choices[1].OnClick();
         Assert.True(ResolutionController.MissionCompleted);
         Assert.False(mission.WillGameEndOnNext());
-        game.ResolutionScreen.NextPage();
+        for (int i = ResolutionController.IndexMissionComplete; i < ResolutionController.IndexUFOsInOrbit; i++) PressNext();
+        ((ResolutionUFOs)resolution.ResolutionPages[ResolutionController.IndexUFOsInOrbit]).Choices[2].OnClick();
+        PressNext();
 
         Assert.Equal(2, model.RoundNumber);
         Assert.Equal(1, model.NumMissionsCompleted);
+        Assert.Equal(2, model.NumUFOsInOrbit);
         Assert.True(game.TimedCutsceneScreen.gameObject.activeSelf);
         Assert.False(game.ResolutionScreen.gameObject.activeSelf);
         ResolutionController.MissionCompleted = false;
@@ -215,10 +211,10 @@ public class ScreenTests
         XCOMGame model = XCOMGame.CreateNewGame(Difficulty.Normal, 4, AIPlanType.Infiltration);
         model.SetupNextRound();
         model.FinalMissionRevealed = true;
-        ResolutionMission mission = Hidden<ResolutionMission>();
-        mission.Choices = Buttons(2);
-        game.ResolutionScreen.FinalMissionResolutionPages = new MenuPageBase[] { mission };
         game.TransitionToGameScreen(GameController.GameStates.Resolution);
+        Assert.Equal("Resolution Step 1 of 15", game.ResolutionScreen.ResolutionTitle.text);
+        game.ResolutionScreen.GoToPage(ResolutionController.IndexMissionComplete + 1);
+        ResolutionMission mission = Assert.IsType<ResolutionMission>(game.ResolutionScreen.FinalMissionResolutionPages[ResolutionController.IndexMissionComplete + 1]);
 
         mission.Choices[1].OnClick();
         Assert.True(mission.WillGameEndOnNext());

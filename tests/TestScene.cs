@@ -26,12 +26,6 @@ static class TestScene
         return GameController.Instance;
     }
 
-    /// <summary>A page or view that only a scene would hold, on its own object.</summary>
-    public static T NewObject<T>() where T : Component
-    {
-        return new GameObject(typeof(T).Name).AddComponent<T>();
-    }
-
     /// <summary>What the game logs while the action runs.</summary>
     public static string Log(Action action)
     {
