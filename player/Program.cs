@@ -51,7 +51,8 @@ public static class Scene
         child.SetActive(false);
         child.transform.parent = owner.transform;
         T page = child.AddComponent<T>();
-        if (page is MenuPageSelectionsBase) (page as MenuPageSelectionsBase).Choices = Children<SelectionButton>(page, "Choice", choices);
+        MenuPageSelectionsBase selections = page as MenuPageSelectionsBase;
+        if (selections != null) selections.Choices = Children<SelectionButton>(page, "Choice", choices);
         return page;
     }
 
@@ -154,15 +155,15 @@ public static class Program
         try
         {
             if (verb == "tap")
-                Send(Find(args[0]), "OnClick");
+                Find(args[0]).SendMessage("OnClick");
             else if (verb == "select")
                 Find(args[0]).GetComponent<UIPopupList>().value = args[1];
             else if (verb == "drop")
             {
                 GameObject item = Find(args[0]);
-                Send(item, "OnDragDropStart");
+                item.SendMessage("OnDragDropStart");
                 item.transform.parent = Find(args[1]).transform;
-                Send(item, "OnDragDropEnd");
+                item.SendMessage("OnDragDropEnd");
             }
             else
                 Click(verb, argument);
@@ -179,34 +180,17 @@ public static class Program
         return Engine.AllObjects.First(o => o.activeInHierarchy && ("/" + PathOf(o.transform)).EndsWith("/" + path));
     }
 
-    /// <summary>As NGUI's messages: the method of that name, private ones included, runs on each of the object's components.</summary>
-    static void Send(GameObject target, string message)
-    {
-        foreach (Component component in target.GetComponents<Component>())
-        {
-            MethodInfo handler = component.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            if (handler != null) handler.Invoke(component, null);
-        }
-    }
-
     /// <summary>
     /// As NGUI's buttons do: the public method of that name runs on every active component that has it. With none active,
     /// it runs on the first inactive one, as a scene button can call a hidden screen.
     /// </summary>
     static void Click(string method, string argument)
     {
-        MonoBehaviour[] targets = Engine.AllObjects.OrderBy(o => !o.activeInHierarchy).SelectMany(o => o.GetComponents<MonoBehaviour>())
-            .Where(target => Handler(target, method, argument) != null).ToArray();
-        foreach (MonoBehaviour target in targets.Where((target, i) => i == 0 || target.gameObject.activeInHierarchy).ToList())
-        {
-            MethodInfo handler = Handler(target, method, argument);
-            handler.Invoke(target, argument == null ? null : new[] { Parse(argument, handler.GetParameters()[0].ParameterType) });
-        }
-    }
-
-    static MethodInfo Handler(MonoBehaviour target, string method, string argument)
-    {
-        return target.GetType().GetMethods().FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (argument == null ? 0 : 1));
+        var handlers = Engine.AllObjects.OrderBy(o => !o.activeInHierarchy).SelectMany(o => o.GetComponents<MonoBehaviour>())
+            .Select(target => Tuple.Create(target, target.GetType().GetMethods().FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (argument == null ? 0 : 1))))
+            .Where(handler => handler.Item2 != null).ToList();
+        foreach (var handler in handlers.Where((handler, i) => i == 0 || handler.Item1.gameObject.activeInHierarchy).ToList())
+            handler.Item2.Invoke(handler.Item1, argument == null ? null : new[] { Parse(argument, handler.Item2.GetParameters()[0].ParameterType) });
     }
 
     static object Parse(string text, Type type)

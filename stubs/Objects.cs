@@ -126,6 +126,12 @@ namespace UnityEngine
             if (wasActive != activeInHierarchy) Engine.ActiveChanged(this, !wasActive);
         }
 
+        /// <summary>Calls the method of that name, private ones included, on each script of the object, as NGUI's input does.</summary>
+        public void SendMessage(string methodName)
+        {
+            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) Engine.Send(mb, methodName);
+        }
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
 
