@@ -84,6 +84,10 @@ public static class Scene
         }
         foreach (TutorialAliens aliens in root.GetComponentsInChildren<TutorialAliens>(true))
             aliens.AlienViews = Children<SetupAlienView>(aliens, "AlienView", 5);
+        // The tutorial window's library objects are templates: CreateElement shows each copy that it makes.
+        foreach (TutorialWindow window in root.GetComponentsInChildren<TutorialWindow>(true))
+            foreach (Component library in new Component[] { window.LibraryTitle, window.LibraryText, window.LibraryImage, window.LibraryAliens, window.LibraryActiveTask })
+                library.gameObject.SetActive(false);
         foreach (GameOverCutsceneController gameOver in root.GetComponentsInChildren<GameOverCutsceneController>(true))
             gameOver.VictorySoldiers = Children<Transform>(gameOver, "VictorySoldier", 4).Select(soldier => soldier.gameObject).ToArray();
 

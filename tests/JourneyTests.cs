@@ -89,6 +89,7 @@ public class JourneyTests
             tutorial.StartTutorial();
             Assert.True(tutorial.TutorialWindow.IsVisible);
             Assert.Equal("Tutorial", tutorial.TutorialWindow.LayoutMain.GetComponentsInChildren<UILabel>()[0].text);
+            Assert.Empty(tutorial.TutorialWindow.GetComponentsInChildren<TutorialAliens>());
 
             for (int i = 0; i < 20000 && XCOMGame.CurrentGame.RoundNumber < 3; i++)
             {
