@@ -35,6 +35,8 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) { properties[Shader.PropertyToID(name + "_ST")] = value; }
 
         public Texture GetTexture(int id) { object value; return properties.TryGetValue(id, out value) ? value as Texture : null; }
+        public float GetFloat(string name) { object value; return properties.TryGetValue(Shader.PropertyToID(name), out value) ? (float)value : 0f; }
+        public Vector2 GetTextureOffset(string name) { object value; return properties.TryGetValue(Shader.PropertyToID(name + "_ST"), out value) ? (Vector2)value : Vector2.zero; }
     }
 
     public class Renderer : Behaviour
@@ -64,11 +66,25 @@ namespace UnityEngine
 
     public enum WrapMode { Loop = 2 }
 
-    /// <summary>A curve with no keys, as a bare scene holds it: it evaluates to 0.</summary>
+    /// <summary>A straight curve between two keys, as Linear makes it; with no keys, as a bare scene holds it, it evaluates to 0.</summary>
     public class AnimationCurve
     {
+        float _timeStart, _valueStart, _timeEnd, _valueEnd;
+
         public WrapMode postWrapMode { get; set; }
-        public float Evaluate(float time) { return 0f; }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve { _timeStart = timeStart, _valueStart = valueStart, _timeEnd = timeEnd, _valueEnd = valueEnd };
+        }
+
+        public float Evaluate(float time)
+        {
+            float length = _timeEnd - _timeStart;
+            if (length <= 0f) return _valueStart;
+            if (time > _timeEnd && postWrapMode == WrapMode.Loop) time = _timeStart + (time - _timeStart) % length;
+            return Mathf.Lerp(_valueStart, _valueEnd, (time - _timeStart) / length);
+        }
     }
 }
 

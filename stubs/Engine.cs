@@ -29,7 +29,7 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) { keysDown.Add(key); }
         public static void SetAxisRaw(string axis, float value) { axes[axis] = value; }
-        public static void SetMouseButtonDown(int button, bool down) { if (down) mouseButtonsDown.Add(button); else mouseButtonsDown.Remove(button); }
+        public static void PressMouseButton(int button) { mouseButtonsDown.Add(button); }
 
         /// <summary>All live objects, roots and children, in creation order.</summary>
         public static IEnumerable<GameObject> AllObjects { get { return objects.Where(o => !o.destroyed).ToList(); } }
@@ -61,6 +61,7 @@ namespace UnityEngine
             foreach (Object obj in toDestroy.ToList()) DestroyNow(obj);
             toDestroy.Clear();
             keysDown.Clear();
+            mouseButtonsDown.Clear();
             if (sceneToLoad >= 0) SceneManagement.SceneManager.LoadScene(sceneToLoad);
         }
 

@@ -140,7 +140,7 @@ namespace UnityEngine
 
     public enum KeyCode { Escape, PageUp, PageDown, N, D, P, M }
 
-    /// <summary>Keys are pressed by the host for one frame through Engine.PressKey.</summary>
+    /// <summary>Keys and mouse buttons are pressed by the host for one frame through Engine.PressKey and Engine.PressMouseButton.</summary>
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
