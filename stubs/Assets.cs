@@ -34,9 +34,11 @@ namespace UnityEngine
         public void SetTexture(int id, Texture value) { properties[id] = value; }
         public void SetTextureOffset(string name, Vector2 value) { properties[Shader.PropertyToID(name + "_ST")] = value; }
 
-        public Texture GetTexture(int id) { object value; return properties.TryGetValue(id, out value) ? value as Texture : null; }
-        public float GetFloat(string name) { object value; return properties.TryGetValue(Shader.PropertyToID(name), out value) ? (float)value : 0f; }
-        public Vector2 GetTextureOffset(string name) { object value; return properties.TryGetValue(Shader.PropertyToID(name + "_ST"), out value) ? (Vector2)value : Vector2.zero; }
+        public Texture GetTexture(int id) { return Get(id) as Texture; }
+        public float GetFloat(string name) { return (float?)Get(Shader.PropertyToID(name)) ?? 0f; }
+        public Vector2 GetTextureOffset(string name) { return (Vector2?)Get(Shader.PropertyToID(name + "_ST")) ?? Vector2.zero; }
+
+        object Get(int id) { object value; properties.TryGetValue(id, out value); return value; }
     }
 
     public class Renderer : Behaviour

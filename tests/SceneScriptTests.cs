@@ -47,8 +47,9 @@ public class SceneScriptTests
         Engine.Run(1f);
 
         Assert.Equal(0.7071f, rotate.transform.localRotation.y, 3);
-        Assert.Equal(0.5f, uv.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x, 3);
-        Assert.Equal(0.7f, uv.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").y, 3);
+        Vector2 offset = uv.GetComponent<Renderer>().material.GetTextureOffset("_MainTex");
+        Assert.Equal(0.5f, offset.x, 3);
+        Assert.Equal(0.7f, offset.y, 3);
         Assert.Equal(0.7071f, globe.transform.localRotation.y, 3);
         Assert.Equal(0.5f, globe.MatScanlines.GetFloat("_ScanOffset"), 3);
         Assert.Equal(0.5f, scanLines.MatScanlines.GetFloat("_ScanOffset"), 3);
