@@ -103,11 +103,10 @@ public class AIOccupation : AIBase {
             return LocationType.Orbit;
         }
         candidates.Remove(LocationType.Orbit);
-        // The loop guard needs more than one ignored location, so with one (difficulty 0 and 1)
-        // nothing is ever removed.
+        // Most of the time every ignored continent is taken out of the candidates.
         if (FENVIBEXTools.RandomPercent() <= 0.8f) {
             int i = 0;
-            while (_ignoredUFOLocations.Count > 1 && i < _ignoredUFOLocations.Count) {
+            while (i < _ignoredUFOLocations.Count) {
                 candidates.Remove(_ignoredUFOLocations[i++]);
             }
         }

@@ -264,7 +264,7 @@ public static class FENVIBEXTools
         T A = default(T); T B = default(T); int swapIndex = -1;
         for (int i = 0; i < collection.Count; i++)
         {
-            swapIndex = UnityEngine.Random.Range(0, collection.Count - 1);
+            swapIndex = UnityEngine.Random.Range(0, collection.Count);
 
             A = collection[i];
             B = collection[swapIndex];

@@ -65,6 +65,16 @@ public abstract class MessageBase
             bool.TryParse(scrambled.Value, out _wasJammed);
     }
 
+    /// <summary>
+    /// The payload that subclasses save as the element's leading text, without the Scrambled
+    /// element's text.
+    /// </summary>
+    protected static string GetPayload(System.Xml.Linq.XElement element)
+    {
+        var text = element.FirstNode as System.Xml.Linq.XText;
+        return (text != null) ? text.Value : string.Empty;
+    }
+
     public SoundHookID EventSound { get { return _eventSound; } }
 
     public MessageType ID { get { return _typeID; } }

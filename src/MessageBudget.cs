@@ -15,7 +15,7 @@ public class MessageBudget : MessageBase
     {
         // If parsing fails, the budget loads as 0.
         int value = 0;
-        FENVIBEXTools.TryParseInt(xml, out value, 0);
+        int.TryParse(GetPayload(xml), out value);
         Initialize(value);
     }
     
@@ -41,10 +41,10 @@ public class MessageBudget : MessageBase
     public override void CacheSaveXML()
     {
         base.CacheSaveXML();
-        // The budget goes into the element value. SetValue also removes child elements, so it
-        // replaces the Scrambled element if one was written.
+        // The budget goes into the element value, ahead of the Scrambled element if one was
+        // written.
         if (_saveXML != null)
-            _saveXML.SetValue(_budget);
+            _saveXML.AddFirst(_budget);
     }
 
     private void Initialize(int budgetAmt)

@@ -19,17 +19,16 @@ public class MessageResearch : MessageBase
     {
         // The task name is stored as the element value, so renaming a ResearchTask member breaks
         // older saves.
-        var parsedTask = FENVIBEXTools.ParseEnumFromString<ResearchTask>(xml.Value);
+        var parsedTask = FENVIBEXTools.ParseEnumFromString<ResearchTask>(GetPayload(xml));
         Initialize(parsedTask);
     }
 
     public override void CacheSaveXML()
     {
         base.CacheSaveXML();
-        // SetValue removes child elements, which replaces the Scrambled element written by the
-        // base.
+        // The task goes ahead of the Scrambled element written by the base.
         if (_saveXML != null)
-            _saveXML.SetValue(_task);
+            _saveXML.AddFirst(_task);
     }
 
     private void Initialize(ResearchTask taskNum)

@@ -17,7 +17,7 @@ public class MessageUFOAppear : MessageAlienBase
     public MessageUFOAppear(System.Xml.Linq.XElement xml)
         : base(xml)
     {
-        Initialize(CreateUFODictFromXMLString(xml.Value));
+        Initialize(CreateUFODictFromXMLString(GetPayload(xml)));
     }
 
 
@@ -48,7 +48,7 @@ public class MessageUFOAppear : MessageAlienBase
         base.CacheSaveXML();
 
         if (_saveXML != null)
-            _saveXML.SetValue(CreateXMLStringForUFOs(_ufoLandings));
+            _saveXML.AddFirst(CreateXMLStringForUFOs(_ufoLandings));
     }
 
 

@@ -13,7 +13,7 @@ public class MessageUFOForecast : MessageBase
     public MessageUFOForecast(System.Xml.Linq.XElement xml)
         : base(xml)
     {
-        Initialize(MessageUFOAppear.CreateUFODictFromXMLString(xml.Value));
+        Initialize(MessageUFOAppear.CreateUFODictFromXMLString(GetPayload(xml)));
     }
 
     public override void ExecuteMessage(XCOMGame gameState)
@@ -30,10 +30,10 @@ public class MessageUFOForecast : MessageBase
     {
         base.CacheSaveXML();
 
-        // This uses the same "Key-Count," format as MessageUFOAppear, and it also replaces the
-        // Scrambled child element.
+        // This uses the same "Key-Count," format as MessageUFOAppear, ahead of the Scrambled
+        // child element.
         if (_saveXML != null)
-            _saveXML.SetValue(MessageUFOAppear.CreateXMLStringForUFOs(_forecastedUFOLandings));
+            _saveXML.AddFirst(MessageUFOAppear.CreateXMLStringForUFOs(_forecastedUFOLandings));
     }
 
     private void Initialize(System.Collections.Generic.Dictionary<LocationType, int> forecastedUFOs)

@@ -311,15 +311,16 @@ public class XCOMGame
 			}
 			else if (_activeMessage.Duration >= 0.0f)
 			{
-				// A duration of exactly 0 still expires on the first frame after it starts;
-				// negative durations never expire.
+				// A duration of exactly 0 moves an auto-progress message on at the first frame after
+				// it starts, and leaves any other untimed, as IsOverdue does; negative durations
+				// never expire.
 				if (Time.time - _startMessageTimestamp > _activeMessage.Duration)
 				{
 					if (_activeMessage.AutoProgress)
 					{
 						ProgressToNextMessage();
 					}
-					else 
+					else if (_activeMessage.Duration > 0.0f)
 					{
 						MessageExpired(_activeMessage);
 						

@@ -37,11 +37,11 @@ public class RulesTests
     public void RoundHasOneDefendSatsAndIntsChoosesMissionBeforeSquadAndOpensWithNewTechThenBudget()
     {
         bool evolution = GameSettings.EvolutionExpansion;
-        GameSettings.EvolutionExpansion = true; // more messages to shuffle: Suppression's seed 35 needs the mission/squad swap
+        GameSettings.EvolutionExpansion = true; // more messages to shuffle: Infiltration's and Suppression's seed 59 need the mission/squad swap
         try
         {
             foreach (AIPlanType plan in Enum.GetValues<AIPlanType>().Where(p => p < AIPlanType.NUM_AIs))
-                for (int seed = 0; seed < 40; seed++)
+                for (int seed = 0; seed < 60; seed++)
                 {
                     UnityEngine.Random.InitState(seed);
                     var game = XCOMGame.CreateNewGame(Difficulty.Hard, 1 + seed % 4, plan);
@@ -241,6 +241,41 @@ public class RulesTests
         Assert.Equal((low - 1, high - 1), (strained.Min(), strained.Max()));
     }
 
+    [Fact]
+    public void OccupationMostlySparesItsOneIgnoredContinentOnEasy()
+    {
+        int ignored = 0, others = 0;
+        for (int seed = 0; seed < 40; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            var game = XCOMGame.CreateNewGame(Difficulty.Easy, 4, AIPlanType.Occupation);
+            string spared = game.SaveGame().Element("AI").Element("Ignored").Value.TrimEnd(',');
+            for (int round = 1; round <= 4; round++)
+            {
+                game.SetupNextRound();
+                foreach (XElement ufos in Messages(game).Where(m => (string)m.Attribute("type") == "UFOAppear"))
+                    foreach (string landing in ufos.Value.Split(',', StringSplitOptions.RemoveEmptyEntries))
+                        if (landing.StartsWith(spared + "-")) ignored++; else if (!landing.StartsWith("Orbit")) others++;
+            }
+        }
+        // five other continents; without the plan the spared one would get about a fifth of theirs
+        Assert.InRange(ignored, 0, others / 5 / 2);
+    }
+
+    [Fact]
+    public void ShuffleCanLeaveAnyElementInPlace()
+    {
+        var orders = new HashSet<string>();
+        for (int seed = 0; seed < 20; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            var list = new List<int> { 1, 2 };
+            list.Randomize();
+            orders.Add(string.Join(",", list));
+        }
+        Assert.Equal(new HashSet<string> { "1,2", "2,1" }, orders);
+    }
+
     static int Budget(XCOMGame game)
     {
         return (int)Messages(game).Single(m => (string)m.Attribute("type") == "Budget");
@@ -260,6 +295,9 @@ public class RulesTests
             (new MessageDeploySquad(), ""), (new MessageDeploySquadFinal(), ""), (new MessageEmergencyFunding(), ""),
             (new MessageEnemyBase(), ""), (new MessageExalt(), ""), (new MessageNewTech(), ""),
             (new MessageRevealFinalMission(), ""), (new MessageEndTimedPhase(), ""),
+            // a jammed message keeps its payload and its Scrambled element
+            (new MessageBudget(9) { WasScrambled = true }, "9true"), (new MessageResearch(MessageResearch.ResearchTask.III) { WasScrambled = true }, "IIItrue"),
+            (new MessageUFOAppear(ufos) { WasScrambled = true }, landings + "true"), (new MessageUFOForecast(ufos) { WasScrambled = true }, landings + "true"),
         };
         Assert.Equal(Enum.GetValues<MessageBase.MessageType>().Length - 1, cases.Select(c => c.message.ID).Distinct().Count());
 

@@ -118,7 +118,7 @@ public class ScreenTests
 
         Engine.PressKey(KeyCode.D);
         Engine.Step();
-        Assert.Equal("Crisis", title.text);
+        Assert.Equal("Choose Mission", title.text);
 
         for (int i = 0; i < 60 && game.TimedScreen.gameObject.activeSelf; i++)
         {
