@@ -70,6 +70,7 @@ public static class Scene
         {
             menu.CreditsParent.gameObject.SetActive(false);
             menu.OptionsParent.gameObject.SetActive(false);
+            menu.GameOverviewParent.gameObject.SetActive(false);
             menu.OptionsParent.LanguageChangeDialogue.AddComponent<TweenAlpha>();
             menu.gameObject.AddComponent<UIPanel>();
             menu.TweenVisible = menu.gameObject.AddComponent<TweenAlpha>();

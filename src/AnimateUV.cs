@@ -39,7 +39,7 @@ public class AnimateUV : MonoBehaviour
         if (_textureOffset.y > 1 || _textureOffset.y < -1)
             _textureOffset.y = 0;
 
-        if (GetComponent<Renderer>().enabled)
+        if (TargetRenderer.enabled)
             _animatedMaterial.SetTextureOffset(TextureName, _textureOffset);
     }
 }

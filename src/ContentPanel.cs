@@ -33,14 +33,21 @@ public class ContentPanel : MonoBehaviour {
     }
 
     void OnDestroy() {
+        if (MatContentPanel == null) {
+            return;
+        }
         // Unloads whatever textures were left on the shared material so they do not outlive the
         // panel.
         Texture textureMain = MatContentPanel.GetTexture(_idMain);
         Texture textureLines = MatContentPanel.GetTexture(_idLines);
         MatContentPanel.SetTexture(_idMain, null);
         MatContentPanel.SetTexture(_idLines, null);
-        Resources.UnloadAsset(textureMain);
-        Resources.UnloadAsset(textureLines);
+        if (textureMain != null) {
+            Resources.UnloadAsset(textureMain);
+        }
+        if (textureLines != null) {
+            Resources.UnloadAsset(textureLines);
+        }
     }
 
     public void ShowForecastViewVisible(Dictionary<LocationType, int> forecastedUFOs) {

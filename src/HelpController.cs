@@ -102,7 +102,8 @@ public class HelpController : MonoBehaviour
 
         _instance = this;
 
-        LoadPages();
+        if (!_initialized)
+            LoadPages();
 
     }
 
@@ -111,12 +112,12 @@ public class HelpController : MonoBehaviour
         if (_instance == this)
         {
             _instance = null;
-        }
 
-        // Pages are static, so they are cleared here so that the next instance reloads them
-        // instead of logging duplicate IDs.
-        _initialized = false;
-        _helpPages.Clear();
+            // Pages are static, so they are cleared here so that the next instance reloads them
+            // instead of logging duplicate IDs. A destroyed duplicate leaves them to the live one.
+            _initialized = false;
+            _helpPages.Clear();
+        }
     }
     #endregion
 

@@ -98,8 +98,8 @@ public class InGameMenu : MonoBehaviour, IGameInput
     }
     
     /// <summary>
-    /// Order matters: credits are checked before options, and the whole menu closes only when
-    /// neither is open.
+    /// Order matters: credits are checked before options, then the overview, and the whole menu
+    /// closes only when none of them is open.
     /// </summary>
     private void BackMenu()
     {
@@ -111,6 +111,10 @@ public class InGameMenu : MonoBehaviour, IGameInput
         {
             // Go back to main menu
             OptionsParent.Hide();
+        }
+        else if (GameOverviewParent.gameObject.activeInHierarchy)
+        {
+            GameOverviewParent.Hide();
         }
         else
         {

@@ -128,8 +128,8 @@ public class NewsTicker : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds a shuffled list of every message index in the act, less the one just shown; with 5
-    /// messages and 2 last shown it holds 0, 1, 3 and 4.
+    /// Builds a shuffled list of every message index in the act, less the one just shown unless it
+    /// is the only one; with 5 messages and 2 last shown it holds 0, 1, 3 and 4.
     /// </summary>
     void GenerateNewsIndicesForRound()
     {
@@ -137,7 +137,7 @@ public class NewsTicker : MonoBehaviour
         for (int i = 0; i < _curActMessageQty; ++i)
         {
             // -- Make sure the same news item isnt called 2x in a row
-            if (_lastNewsIndex >= 0)
+            if (_lastNewsIndex >= 0 && _curActMessageQty > 1)
             {
                 if (_lastNewsIndex == i)
                 {

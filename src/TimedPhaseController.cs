@@ -31,7 +31,7 @@ public class TimedPhaseController : MonoBehaviour, IGameScreen, IGameInput
 	public TweenAlpha			TweenFinalMission;
 
 	public ForecastButton ButtonForecast;
-	private bool _showingForecasts;
+	private bool _showingForecasts { get { return ContentArea.ForecastViewVisible; } }
 	
 	private const float kDoneWaitDuration = 1.0f;
     public bool BlockInput

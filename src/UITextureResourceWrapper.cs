@@ -70,14 +70,13 @@ public static class UITextureResourceWrapper {
             return;
         }
 
-        // Releases the old texture even when the new load failed, leaving the widget's old texture
-        // still assigned but no longer counted.
-        RemoveTextureReference(tex2D);
-
+        // A failed load keeps the widget's old texture assigned and counted.
         if (toLoad == null) {
             Debug.LogWarning("Unable to load texture for TexturePath: " + resourcePath);
             return;
         }
+
+        RemoveTextureReference(tex2D);
 
         if (_listTextures.ContainsKey(toLoad)) {
             _listTextures[toLoad].AddUniqueItem(tex2D);

@@ -24,16 +24,17 @@ public class WaveTextureAnimator : MonoBehaviour {
 
     void Update() {
         // NGUI can rebuild or swap the draw call; when it changes the frame is skipped and the new
-        // one is adopted, since its material may not be ready yet.
+        // one is adopted, since its material may not be ready yet. Its material is sent the colour
+        // again.
         if (_ourDrawCall == null || _ourDrawCall != TexToSync.drawCall) {
             _ourDrawCall = TexToSync.drawCall;
+            _lastRenderColor = Color.clear;
             return;
         }
 
         if (TexToSync.drawCall.dynamicMaterial != null) {
             TexToSync.drawCall.dynamicMaterial.SetFloat("_WavePos", StartVal + _curveDiff * AnimCurve.Evaluate(Time.time / Duration));
-            // Colour is pushed only on change, but a new draw call's material is not re-sent the
-            // colour.
+            // Colour is pushed only on change, or to a new draw call's material.
             if (_lastRenderColor != WaveColor) {
                 TexToSync.drawCall.dynamicMaterial.SetColor("_WaveColor", WaveColor);
                 _lastRenderColor = WaveColor;

@@ -123,6 +123,14 @@ public class JourneyTests
 
         Assert.True(game.Help.HelpPage.gameObject.activeInHierarchy);
         Assert.Equal("Research", game.Help.HelpPage.HelpPageTopicID);
+
+        // pages loaded by a query before the controller wakes still fill the contents
+        UnityEngine.Object.Destroy(game.gameObject);
+        Engine.Step();
+        HelpController.GetHelpPageXML("Budget");
+        Scene.Load();
+        Engine.Step();
+        Assert.Equal(topics.Length, HelpController.GetHelpPageXML(HelpController.kToCPageID).Elements("Link").Count());
     }
 
     [Fact]

@@ -24,6 +24,9 @@ public class SceneScriptTests
         AnimateUV uv = On<AnimateUV>(typeof(Renderer));
         uv.TextureName = "_MainTex";
         uv.InitialOffset = new Vector2(0.5f, 0.5f);
+        AnimateUV remoteUV = On<AnimateUV>();
+        remoteUV.TextureName = "_MainTex";
+        remoteUV.TargetRenderer = On<Renderer>();
         HoloGlobe globe = On<HoloGlobe>();
         globe.RotationSpeed = 90f;
         globe.ScanlineSpeed = 0.5f;
@@ -50,6 +53,7 @@ public class SceneScriptTests
         Vector2 offset = uv.GetComponent<Renderer>().material.GetTextureOffset("_MainTex");
         Assert.Equal(0.5f, offset.x, 3);
         Assert.Equal(0.7f, offset.y, 3);
+        Assert.Equal(0.2f, remoteUV.TargetRenderer.material.GetTextureOffset("_MainTex").y, 3);
         Assert.Equal(0.7071f, globe.transform.localRotation.y, 3);
         Assert.Equal(0.5f, globe.MatScanlines.GetFloat("_ScanOffset"), 3);
         Assert.Equal(0.5f, scanLines.MatScanlines.GetFloat("_ScanOffset"), 3);

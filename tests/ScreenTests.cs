@@ -98,6 +98,11 @@ public class ScreenTests
         Assert.False(game.TimedScreen.ButtonStart.gameObject.activeSelf);
         Assert.True(game.TimedScreen.ActiveMessage.gameObject.activeSelf);
         Assert.Equal("New Technology", title.text);
+        // an open forecast view shows new forecasts at once
+        game.TimedScreen.OnForecastButton();
+        model.AddForecastedUFOs(new System.Collections.Generic.Dictionary<LocationType, int> { { LocationType.Asia, 2 } });
+        Assert.Equal(2, game.TimedScreen.ContentArea.ForecastView.AsiaLocations.Count(ufo => ufo.gameObject.activeSelf));
+        Assert.False(game.TimedScreen.ButtonForecast.TweenNew.enabled);
 
         Engine.Run(10.2f);
         Assert.Equal("Budget: 13", title.text);
