@@ -249,13 +249,13 @@ public class RulesTests
         {
             UnityEngine.Random.InitState(seed);
             var game = XCOMGame.CreateNewGame(Difficulty.Easy, 4, AIPlanType.Occupation);
-            string spared = game.SaveGame().Element("AI").Element("Ignored").Value.TrimEnd(',');
+            LocationType spared = FENVIBEXTools.ParseEnumFromString<LocationType>(game.SaveGame().Element("AI").Element("Ignored").Value.TrimEnd(','));
             for (int round = 1; round <= 4; round++)
             {
                 game.SetupNextRound();
                 foreach (XElement ufos in Messages(game).Where(m => (string)m.Attribute("type") == "UFOAppear"))
-                    foreach (string landing in ufos.Value.Split(',', StringSplitOptions.RemoveEmptyEntries))
-                        if (landing.StartsWith(spared + "-")) ignored++; else if (!landing.StartsWith("Orbit")) others++;
+                    foreach (LocationType landing in MessageUFOAppear.CreateUFODictFromXMLString(ufos.Value).Keys)
+                        if (landing == spared) ignored++; else if (landing != LocationType.Orbit) others++;
             }
         }
         // five other continents; without the plan the spared one would get about a fifth of theirs
